@@ -37,7 +37,8 @@ public class NewMovement : MonoBehaviour {
         animation["strike"].wrapMode = WrapMode.Once;
 
         // Each call multiplies scale, moveSpeed and attackDistance again, so the factor compounds
-        // if this runs twice while a PieceScaleFactor is found.
+        // if this runs twice while a PieceScaleFactor is found. A piece with no parent yet, as
+        // CreatePiece instantiates it, is left as it is here and scaled once it is parented.
         SetPieceScaleFactor();
         MyState = State.Init;
 
@@ -61,7 +62,7 @@ public class NewMovement : MonoBehaviour {
     // ability to properly scale itself.
     public void SetPieceScaleFactor()
     {
-        Transform pieceScaleFactorParent = _myTransform.parent.Find("PieceScaleFactor");
+        Transform pieceScaleFactorParent = (_myTransform.parent == null)? null : _myTransform.parent.Find("PieceScaleFactor");
         PieceScaleMultiplier pieceScaleMulti = (pieceScaleFactorParent == null)? null : pieceScaleFactorParent.GetComponent<PieceScaleMultiplier>();
 
         if(pieceScaleMulti == null)

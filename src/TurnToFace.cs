@@ -56,7 +56,7 @@ public class TurnToFace : MonoBehaviour
         walkingScript = gameObject.GetComponent<StartWalking>();
         // Runs before the listener is added, so the first target comes from GetOpponent.
         ResetState(true);
-        Messenger<GameObject>.AddListener("newObject", NewObjectHandler);
+        Messenger<GameObject>.AddListener("ObjectFound", NewObjectHandler);
         _log.Verbose2(string.Format("Start():End"));
     }
 
