@@ -22,7 +22,6 @@ public class TrackableBehaviour : MonoBehaviour
     List<ITrackableEventHandler> mHandlers = new List<ITrackableEventHandler>();
 
     public TrackableType Type { get { return mTrackableType; } }
-    public Status CurrentStatus { get { return mStatus; } }
 
     protected void Awake()
     {

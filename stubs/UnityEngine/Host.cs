@@ -45,7 +45,7 @@ namespace UnityEngine
             public int frame;
         }
 
-        public const float step = 0.02f;
+        const float step = 0.02f;
         // What the last repaint pass drew, in order.
         public static List<Drawn> drawn = new List<Drawn>();
         static List<Routine> routines = new List<Routine>();
