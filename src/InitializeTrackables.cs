@@ -16,6 +16,7 @@ public class InitializeTrackables : MonoBehaviour {
 
 		// load datasets and list their contents
 		_dataSet = LoadDataSet("OggCards", DataSet.StorageType.STORAGE_APPRESOURCE);
+		if (_dataSet == null) return;
 
 		Debug.Log( string.Format("Dataset = {0}", _dataSet.Path ) );
 
@@ -94,6 +95,7 @@ public class InitializeTrackables : MonoBehaviour {
 		if (imageTracker == null) 
 		{
 			Debug.Log( string.Format("Image Tracker = null" ) );
+			return null;
 		}
 		
 		// Get the active data set:

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 [RequireComponent (typeof (GUIText))]
@@ -125,7 +126,7 @@ public class Message {
         Color oldColor = GUI.color;
         var pairs = pairStarts.Select(s =>{
             var pair = s.Split(new string[]{":"}, StringSplitOptions.None);
-            var color =pair[0].Split(new string[]{","}, StringSplitOptions.None).Select(c=>Convert.ToSingle(c)).ToArray();            
+            var color =pair[0].Split(new string[]{","}, StringSplitOptions.None).Select(c=>Convert.ToSingle(c, CultureInfo.InvariantCulture)).ToArray();            
             return new ColorPair
             {
                 color = new Color(color[0], color[1], color[2], oldColor.a),

@@ -59,9 +59,9 @@ public class OpponentFinder : MonoBehaviour
 
         foreach (var target in possibleTargets)
         {
-            // The Death check is on this object, not on the target, so a dead finder never picks
-            // anyone, while targets are only filtered out when Stopped.
-            if (this.gameObject != target && target.active && this.gameObject.GetComponent<NewMovement>().MyState != State.Death && target.GetComponent<NewMovement>().MyState != State.Stopped) {
+            // A finder that is dead, or Stopped after dying, picks no one, and Stopped targets are
+            // filtered out.
+            if (this.gameObject != target && target.active && this.gameObject.GetComponent<NewMovement>().MyState != State.Death && this.gameObject.GetComponent<NewMovement>().MyState != State.Stopped && target.GetComponent<NewMovement>().MyState != State.Stopped) {
                 possibleTargetsAsString += target.name + ", ";
                 oppponent = target;
             }

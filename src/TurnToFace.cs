@@ -66,8 +66,8 @@ public class TurnToFace : MonoBehaviour
         _log.Debug(string.Format("-> NewObjectHandler {0}, other = {1}", gameObject.name, newObject.name));
         // A piece ignores its own announcement and keeps its current target.
         if (gameObject == newObject) return;
-        targetObject = newObject;
         ResetState(false);
+        targetObject = newObject;
         _log.Verbose2(string.Format("NewObjectHandler({0}):End", newObject));
     }
 
@@ -81,9 +81,9 @@ public class TurnToFace : MonoBehaviour
         _log.Info(string.Format("-> OnTriggerEnter {0}, other = {1}", gameObject.name, other.name));
     }
 
-    public void OnTriggerLeave(Collider other)
+    public void OnTriggerExit(Collider other)
     {
-        _log.Info(string.Format("-> OnTriggerEnter {0}, other = {1}", gameObject.name, other.name));
+        _log.Info(string.Format("-> OnTriggerExit {0}, other = {1}", gameObject.name, other.name));
     }
 
     public void OnCollisionEnter(Collision collision)

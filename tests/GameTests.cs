@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Vuforia;
@@ -52,7 +53,13 @@ public class GameTests : Fresh
         Host.Frames(70);
         Assert.InRange(Host.drawn.Single(d => d.text == "Hello").rect.y, 374, 376);
         Assert.Equal(400, Host.drawn.Single(d => d.text == "World").rect.y);
+        // Drawn where the decimal separator is a comma, the channels still read with a point.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = ".";
         RunUntil(() => Texts().Contains("WhyDoIDoIt"));
+        CultureInfo.CurrentCulture = culture;
         Host.Drawn[] line = Host.drawn.SkipWhile(d => d.text != "WhyDoIDoIt").Take(3).ToArray();
         Assert.Equal(new[] { "WhyDoIDoIt", " Can you tell me?", " Thought not..." }, line.Select(d => d.text));
         Assert.Equal(new[] { 10f, 92f, 230f }, line.Select(d => d.rect.x));
@@ -169,6 +176,7 @@ public class GameTests : Fresh
         Assert.InRange(distance, 0.3, 0.33);
 
         GameObject other = Standing("Other", new Vector3(-3, 0, 5), null);
+        Standing("Third", new Vector3(3, 0, 5), null);
         Messenger<GameObject>.Broadcast("ObjectFound", other);
         Host.Frames(500);
         Assert.InRange(Vector3.Distance(turner.transform.position, other.transform.position), 0.3, 0.33);

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using UnityEngine;
@@ -55,6 +57,17 @@ public class TrackingTests : Fresh
         targets[0].SetStatus(TrackableBehaviour.Status.DETECTED);
         Assert.True(targets[0].transform.Find("Cube").GetComponent<Renderer>().enabled);
         Assert.False(targets[1].transform.Find("Cube").GetComponent<Renderer>().enabled);
+
+        // With no image tracker, Start says so and ends without an error.
+        TrackerManager.Instance.imageTracker = null;
+        new GameObject("No tracker").AddComponent<InitializeTrackables>();
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        Host.Frame();
+        Console.SetOut(console);
+        TrackerManager.Instance.imageTracker = new ImageTracker();
+        Assert.Equal("Image Tracker = null" + Environment.NewLine, log.ToString());
     }
 
     [Fact]

@@ -131,12 +131,13 @@ namespace Vuforia
     public class TrackerManager
     {
         public static readonly TrackerManager Instance = new TrackerManager();
-        readonly ImageTracker mImageTracker = new ImageTracker();
+        // Host side: the image tracker, or null while the host has none.
+        public ImageTracker imageTracker = new ImageTracker();
 
         // The image tracker is the only kind in this stand-in.
         public Tracker GetTracker(Tracker.Type type)
         {
-            return mImageTracker;
+            return imageTracker;
         }
     }
 
