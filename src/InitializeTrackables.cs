@@ -121,15 +121,15 @@ public class InitializeTrackables : MonoBehaviour {
 			trackableObject.AddComponent<DefaultTrackableEventHandler>();
 			
 			// Create the cube as a child of the ImageTarget
-			GameObject cylinder = GameObject.CreatePrimitive(PrimitiveType.Cube);
+			GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
 			
-			cylinder.transform.parent = trackable.transform;
+			cube.transform.parent = trackable.transform;
 			
-			cylinder.transform.localScale = new Vector3(0.7f,0.7f,0.7f);
+			cube.transform.localScale = new Vector3(0.7f,0.7f,0.7f);
 			// This is half of the 0.7 cube height, so the cube rests on the target.
-			cylinder.transform.localPosition = new Vector3(0,0.35f,0);
-			cylinder.transform.localRotation = Quaternion.identity;
-			cylinder.active = true;
+			cube.transform.localPosition = new Vector3(0,0.35f,0);
+			cube.transform.localRotation = Quaternion.identity;
+			cube.active = true;
 			
 			trackable.gameObject.active = true;
 		}

@@ -48,7 +48,7 @@ public class OpponentFinder : MonoBehaviour
     /// </summary>
     GameObject GetOpponent()
     {
-        var oppponent = (GameObject)null;
+        GameObject opponent = null;
 
         var possibleTargets = GameObject.FindGameObjectsWithTag("piece");     
         var possibleTargetNames = possibleTargets.Select(x => x.name).ToArray();
@@ -63,16 +63,16 @@ public class OpponentFinder : MonoBehaviour
             // filtered out.
             if (this.gameObject != target && target.active && this.gameObject.GetComponent<NewMovement>().MyState != State.Death && this.gameObject.GetComponent<NewMovement>().MyState != State.Stopped && target.GetComponent<NewMovement>().MyState != State.Stopped) {
                 possibleTargetsAsString += target.name + ", ";
-                oppponent = target;
+                opponent = target;
             }
         }
 
-        if (this.gameObject == oppponent)
+        if (this.gameObject == opponent)
         {
-            oppponent = null;
+            opponent = null;
         }
         
-        return oppponent;
+        return opponent;
     }
 
     void Start()
