@@ -94,7 +94,7 @@ public class InitializeTrackables : MonoBehaviour {
 		
 		if (imageTracker == null) 
 		{
-			Debug.Log( string.Format("Image Tracker = null" ) );
+			Debug.Log("Image Tracker = null");
 			return null;
 		}
 		

@@ -51,7 +51,7 @@ public class NewMovement : MonoBehaviour {
     {
         // Copies the value from the card this piece is parented to, so it needs that parent and
         // its Identification child.
-        CardIdentification cardID = transform.parent.gameObject.transform.Find("Identification").GetComponent<CardIdentification>();
+        CardIdentification cardID = transform.parent.Find("Identification").GetComponent<CardIdentification>();
 
         CardIdentification thisCardID = GetComponent<CardIdentification>();
         thisCardID.suit = cardID.suit;
@@ -293,7 +293,7 @@ public class NewMovement : MonoBehaviour {
     {
         // The comparison is strictly greater, so on equal values both pieces lose and both stop at
         // Idle.
-        this.winner = (this.GetComponent<CardIdentification>().GetOverallValue() > other.GetComponent<CardIdentification>().GetOverallValue()) ? true : false;
+        this.winner = (this.GetComponent<CardIdentification>().GetOverallValue() > other.GetComponent<CardIdentification>().GetOverallValue());
         this.targetObject = other;
     }
 }

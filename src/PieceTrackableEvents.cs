@@ -53,16 +53,16 @@ public class PieceTrackableEvents : MonoBehaviour, ITrackableEventHandler
             component.enabled = true;
         }
 
-        foreach (var child in transform)
+        foreach (Transform child in transform)
         {
             // Contains also matches any tag that includes "piece" in it. Each such child needs a
             // NewMovement component, or the next lines throw.
-            if (((Transform) child).tag.Contains("piece"))
+            if (child.tag.Contains("piece"))
             {
-                ((Transform) child).gameObject.SetActiveRecursively(true);
-                ((Transform) child).GetComponent<NewMovement>().MyState = State.Init;
+                child.gameObject.SetActiveRecursively(true);
+                child.GetComponent<NewMovement>().MyState = State.Init;
                 // The state is set before the broadcast, so listeners already see State.Init.
-                Messenger<GameObject>.Broadcast("ObjectFound", ((Transform) child).gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
+                Messenger<GameObject>.Broadcast("ObjectFound", child.gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
             }
         }
     }
@@ -77,12 +77,12 @@ public class PieceTrackableEvents : MonoBehaviour, ITrackableEventHandler
             component.enabled = false;
         }
 
-        foreach (var child in transform)
+        foreach (Transform child in transform)
         {
-            if (((Transform) child).tag.Contains("piece"))
+            if (child.tag.Contains("piece"))
             {
-                ((Transform) child).GetComponent<NewMovement>().MyState = State.Stopped;
-                Messenger<GameObject>.Broadcast("ObjectLost", ((Transform) child).gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
+                child.GetComponent<NewMovement>().MyState = State.Stopped;
+                Messenger<GameObject>.Broadcast("ObjectLost", child.gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
             }
         }
     }

@@ -285,7 +285,7 @@ public class TurnToFace : MonoBehaviour
         float theta = Vector3.Dot(v1, transform.forward.normalized);
 
         // This converts radians to degrees (180/π).
-        float angleInDegrees = Mathf.Acos(theta) * 57.29578f;
+        float angleInDegrees = Mathf.Acos(theta) * Mathf.Rad2Deg;
 
 
         var cross = Vector3.Cross(transform.forward, v1);
