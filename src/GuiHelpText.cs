@@ -33,18 +33,18 @@ public class GuiHelpText : MonoBehaviour {
 
 	void OnGUI ()
 	{
-		HelpButton button1 = new HelpButton { Text = "Prev" };
-		HelpButton button2 = new HelpButton { Text = "Next" };
+		HelpButton prevButton = new HelpButton { Text = "Prev" };
+		HelpButton nextButton = new HelpButton { Text = "Next" };
 
 		if (ShowText == 0)
 		{
 			// A null button is skipped when drawing, so the first page has no Prev.
-			button1 = null;
+			prevButton = null;
 		}
 
 		if (ShowText == 3)
 		{
-			button2.Text = "Done";
+			nextButton.Text = "Done";
 		}
 
 		// Done raises ShowText to 4, and returning here keeps instructions[4] from being read.
@@ -53,20 +53,20 @@ public class GuiHelpText : MonoBehaviour {
 			return;
 		}
 
-		ShowIntroText(instructions[ShowText], button1, button2);
+		ShowIntroText(instructions[ShowText], prevButton, nextButton);
 
 	}
 
-	private void ShowIntroText (string text, HelpButton button1, HelpButton button2) 
+	private void ShowIntroText (string text, HelpButton prevButton, HelpButton nextButton) 
 	{
 				GUI.Label(new Rect(10f, 10f, Screen.width - 20, Screen.height - 20), text, "box");
 
-		if (button1 != null && GUI.Button(new Rect(Screen.width * 0.1f, Screen.height * 0.8f, Screen.width * 0.25f, Screen.height * 0.1f), button1.Text, Skin.button))
+		if (prevButton != null && GUI.Button(new Rect(Screen.width * 0.1f, Screen.height * 0.8f, Screen.width * 0.25f, Screen.height * 0.1f), prevButton.Text, Skin.button))
 		{
 			ShowText--;
 		}
 
-		if (button2 != null && GUI.Button(new Rect(Screen.width * 0.65f, Screen.height * 0.8f, Screen.width * 0.25f, Screen.height * 0.1f), button2.Text, Skin.button))
+		if (nextButton != null && GUI.Button(new Rect(Screen.width * 0.65f, Screen.height * 0.8f, Screen.width * 0.25f, Screen.height * 0.1f), nextButton.Text, Skin.button))
 		{
 			ShowText++;
 		}

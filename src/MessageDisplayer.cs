@@ -58,8 +58,7 @@ public class Message {
     }
 
     public static void QueueMessage(string message) {
-        var msg = new Message(message);
-        queue.Add(msg);
+        queue.Add(new Message(message));
     }
     public static void Display() {
         // Iterates a copy so finished messages can be removed during the loop.
