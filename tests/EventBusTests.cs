@@ -13,6 +13,23 @@ public abstract class Fresh
         Host.Reset();
         MessengerInternal.eventTable.Clear();
     }
+
+    // What the scripts log to the console while run runs.
+    protected static string Logged(Action run)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            run();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
 }
 
 public class EventBusTests : Fresh
@@ -68,10 +85,7 @@ public class EventBusTests : Fresh
     [Fact]
     public void TheDefaultLevelLogsUpToDebug()
     {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        string log = Logged(() =>
         {
             TieredLogger logger = TieredLogger.Instance;
             logger.Fatal("fatal");
@@ -80,11 +94,7 @@ public class EventBusTests : Fresh
             logger.Debug("debug");
             logger.Verbose1("verbose1");
             logger.Verbose2("verbose2");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Equal(new[] { "fatal", "error", "info", "debug", "" }, log.ToString().Split(Environment.NewLine));
+        });
+        Assert.Equal(new[] { "fatal", "error", "info", "debug", "" }, log.Split(Environment.NewLine));
     }
 }

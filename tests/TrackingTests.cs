@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using UnityEngine;
@@ -61,13 +60,9 @@ public class TrackingTests : Fresh
         // With no image tracker, Start says so and ends without an error.
         TrackerManager.Instance.imageTracker = null;
         new GameObject("No tracker").AddComponent<InitializeTrackables>();
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        Host.Frame();
-        Console.SetOut(console);
+        string log = Logged(Host.Frame);
         TrackerManager.Instance.imageTracker = new ImageTracker();
-        Assert.Equal("Image Tracker = null" + Environment.NewLine, log.ToString());
+        Assert.Equal("Image Tracker = null" + Environment.NewLine, log);
     }
 
     [Fact]
